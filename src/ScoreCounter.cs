@@ -1,0 +1,55 @@
+using UnityEngine;
+
+public class ScoreCounter : MonoBehaviour {
+
+	static float startTime;
+	public  static float seconds;
+	public  static int minutes;
+	public static float highestScore = 0;
+
+	// Use this for initialization
+	void Start () {
+		startTime = Time.time; 
+	}
+
+
+	// Update is called once per frame
+	void Update () {
+		// Elapsed seconds since the last reset, rounded up. At 60 the timer restarts and minutes
+		// goes up by one.
+		highestScore = -(startTime - Time.time);
+		seconds = Mathf.Ceil(highestScore);
+		if (seconds == 60){
+			resetTime();
+			minutes ++;
+			seconds =0;
+		}
+	}
+
+	public static void resetTime(){
+		startTime = Time.time;
+		minutes  =0;
+		seconds = 0;
+		
+	}
+	
+	
+	
+	public static void saveScore(){
+		string score = minutes + " : "+seconds;
+		
+		// Saves the time as the float "minutes.seconds"; for example, 1 minute 5 seconds is stored
+		// as 1.5. It is kept only if this is the first time or it is lower than the stored one.
+		if(PlayerPrefs.GetFloat("Level "+Application.loadedLevel) == 0){
+			PlayerPrefs.SetFloat("Level "+Application.loadedLevel, float.Parse(score.Replace(" : ",".")));
+			PlayerPrefs.Save();
+		}
+		else if (PlayerPrefs.GetFloat("Level "+Application.loadedLevel) > float.Parse(score.Replace(" : ",".")) ){
+			PlayerPrefs.DeleteKey("Level "+Application.loadedLevel);
+			PlayerPrefs.SetFloat("Level "+Application.loadedLevel, float.Parse(score.Replace(" : ",".")));
+			PlayerPrefs.Save();
+			
+		}
+	}
+	
+}
