@@ -33,12 +33,14 @@ public class HealthScript : MonoBehaviour
 			if(PlayerPrefs.GetInt("SOUND") == 1)
 				audio.Play();
 			
-			// Running out of lives clears the lap timer display.
+			// Running out of lives clears the lap timer display and reloads the level after 0.4 s with
+			// 3 lives.
 			if(Lifes == 0)
 			{
 				
 				ScoreCounter.minutes = 0;
 				ScoreCounter.seconds = 0f;
+				StartCoroutine(ReloadLevel());
 			}
 			
 			StartCoroutine(DelayToLoad());

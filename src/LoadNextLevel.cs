@@ -23,24 +23,7 @@ public class LoadNextLevel : MonoBehaviour
 			ScoreCounter.saveScore();
 		    // Builds the "MM.SS" display text, padding a zero where the minutes or seconds are
 		    // single digits; for example, 0 minutes and 7 seconds gives "00.07".
-		    if(ScoreCounter.seconds < 10f && ScoreCounter.minutes == 0){
-		 		recentScore = "0"+ScoreCounter.minutes+".0"+ScoreCounter.seconds;
-		 	}		 
-		 	else if(((ScoreCounter.seconds % 10f) == 0) && ScoreCounter.minutes < 10){
-		 		recentScore = "0"+ScoreCounter.minutes+"."+ScoreCounter.seconds+"0";
-		 	}		 
-		 	else if((ScoreCounter.seconds % 10f) == 0){
-		 		recentScore = "0"+ScoreCounter.minutes+"."+ScoreCounter.seconds;
-		 	}		 
-		 	else if(ScoreCounter.minutes < 10 && ScoreCounter.seconds < 10f){
-		 		recentScore = "0"+ScoreCounter.minutes+".0"+ScoreCounter.seconds;
-		 	}
-		 	else if(ScoreCounter.minutes < 10){
-		 		recentScore = "0"+ScoreCounter.minutes+"."+ScoreCounter.seconds;
-		 	}	  
-		 	else{
-		 		recentScore = ""+ScoreCounter.minutes+"."+ScoreCounter.seconds;
-		 	}	  
+		    recentScore = ScoreCounter.minutes.ToString("00")+"."+ScoreCounter.seconds.ToString("00");
 			
 			ScoreCounter.minutes = 0;
 			ScoreCounter.seconds = 0f;

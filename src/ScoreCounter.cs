@@ -15,12 +15,12 @@ public class ScoreCounter : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		// Elapsed seconds since the last reset, rounded up. At 60 the timer restarts and minutes
-		// goes up by one.
+		// Elapsed seconds since the last reset, rounded up. At 60 the seconds start again and
+		// minutes goes up by one.
 		highestScore = -(startTime - Time.time);
 		seconds = Mathf.Ceil(highestScore);
 		if (seconds == 60){
-			resetTime();
+			startTime = Time.time;
 			minutes ++;
 			seconds =0;
 		}
@@ -36,10 +36,10 @@ public class ScoreCounter : MonoBehaviour {
 	
 	
 	public static void saveScore(){
-		string score = minutes + " : "+seconds;
+		string score = minutes + " : "+seconds.ToString("00");
 		
 		// Saves the time as the float "minutes.seconds"; for example, 1 minute 5 seconds is stored
-		// as 1.5. It is kept only if this is the first time or it is lower than the stored one.
+		// as 1.05. It is kept only if this is the first time or it is lower than the stored one.
 		if(PlayerPrefs.GetFloat("Level "+Application.loadedLevel) == 0){
 			PlayerPrefs.SetFloat("Level "+Application.loadedLevel, float.Parse(score.Replace(" : ",".")));
 			PlayerPrefs.Save();
