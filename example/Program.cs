@@ -22,16 +22,13 @@ s.Frame();
 s.Player.rigidbody.velocity = new Vector3(0, 0, 9);
 foreach (var rpm in new[] { 100f, 200f, 40f })
 {
-    foreach (var wheel in s.Wheels) wheel.rpm = rpm;
+    s.Rpm(rpm);
     s.Frame();
     Show("6/7 gearbox, sound", $"wheel rpm {rpm}: gear {s.Car.VehilcleCurrentGear}, engine pitch {s.Player.audio.pitch:F2}, drag {s.Player.rigidbody.drag}");
 }
 
-// The wheel's centre is at (185, 175) in touch coordinates: grab it at the top and drag to the right.
-s.Frame(Scene.At(185, 275, TouchPhase.Began));
-s.Frame(Scene.At(285, 175, TouchPhase.Moved));
-s.Frame(Scene.At(285, 175));
-s.Frame(Scene.At(285, 175));
+// Grab the wheel at its top and drag it to the right.
+s.DragWheel((285, 175));
 var drawn = GUI.drawn.First(d => d.what == "steering3");
 Show("8 steering wheel", $"texture {drawn.what} drawn at {drawn.rect} turned {drawn.turn:F0} degrees, Steering.angle {Steering.angle}");
 Show("5 steering input", $"front wheels steer {s.Wheels[0].steerAngle}");

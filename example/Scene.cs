@@ -73,6 +73,22 @@ public class Scene
         Engine.Frame(0.1f);
     }
 
+    // Sets every wheel's rpm, as the host's physics would.
+    public void Rpm(float rpm)
+    {
+        foreach (var wheel in Wheels) wheel.rpm = rpm;
+    }
+
+    // Grabs the steering wheel at its top (its centre is at (185, 175) in touch coordinates), drags it
+    // through the points and holds it there for two frames, so that the angle reaches the wheels.
+    public void DragWheel(params (float x, float y)[] points)
+    {
+        Frame(At(185, 275, TouchPhase.Began));
+        foreach (var (x, y) in points) Frame(At(x, y, TouchPhase.Moved));
+        Frame(At(points[^1].x, points[^1].y));
+        Frame(At(points[^1].x, points[^1].y));
+    }
+
     // Delivers a collision with the car to both objects, as the physics engine does.
     public void Hit(GameObject other, string message = "OnCollisionEnter")
     {

@@ -12,22 +12,7 @@ public class JobTests
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
     }
 
-    static void Rpm(Scene s, float rpm)
-    {
-        foreach (var wheel in s.Wheels) wheel.rpm = rpm;
-    }
-
     static float Pitch(Scene s) => s.Player.audio.pitch;
-
-    // Grabs the wheel at its top (its centre is at (185, 175) in touch coordinates), drags it through
-    // the points and holds it there for two frames, so that the angle reaches the wheels.
-    static void DragWheel(Scene s, params (float x, float y)[] points)
-    {
-        s.Frame(Scene.At(185, 275, TouchPhase.Began));
-        foreach (var (x, y) in points) s.Frame(Scene.At(x, y, TouchPhase.Moved));
-        s.Frame(Scene.At(points[^1].x, points[^1].y));
-        s.Frame(Scene.At(points[^1].x, points[^1].y));
-    }
 
     // Crosses the finish line with the lap timer at this time.
     static void FinishLap(Scene s, int minutes, float seconds)
@@ -97,7 +82,7 @@ public class JobTests
     public void SteeringInputFromWheelTiltOrKeys()
     {
         var s = new Scene(("Controls", 1));
-        DragWheel(s, (285, 175));
+        s.DragWheel((285, 175));
         Assert.Equal(13.5f, s.Wheels[0].steerAngle, 3);
         Assert.Equal(Steering.angle, s.Wheels[1].steerAngle);
 
@@ -121,13 +106,13 @@ public class JobTests
     public void GearboxShiftsUpAtTopRpmAndDownAtMinimum()
     {
         var s = new Scene();
-        Rpm(s, 200);
+        s.Rpm(200);
         s.Frame();
         Assert.Equal(2, s.Car.VehilcleCurrentGear);
-        Rpm(s, 20);
+        s.Rpm(20);
         s.Frame();
         Assert.Equal(2, s.Car.VehilcleCurrentGear);
-        Rpm(s, 40);
+        s.Rpm(40);
         s.Frame();
         Assert.Equal(0, s.Car.VehilcleCurrentGear);
     }
@@ -137,11 +122,11 @@ public class JobTests
     {
         var s = new Scene(("SOUND", 1));
         s.Player.rigidbody.velocity = new Vector3(0, 0, 9);
-        Rpm(s, 100);
+        s.Rpm(100);
         s.Frame();
         Assert.Equal(1.3f, Pitch(s), 3);
         Assert.Equal(3f, s.Player.rigidbody.drag, 3);
-        Rpm(s, 200);
+        s.Rpm(200);
         s.Frame();
         Assert.Equal(2f, Pitch(s));
         s.Hit(s.Snow);
@@ -159,11 +144,11 @@ public class JobTests
     public void SteeringWheelShowsPickedTextureTurnsClampsAndReturns()
     {
         var s = new Scene(("Controls", 1), ("Player", 3));
-        DragWheel(s, (285, 175));
+        s.DragWheel((285, 175));
         Assert.Equal(90f, GUI.drawn.Single(d => d.what == "steering3").turn, 3);
 
         // More than a full turn is held at 400 degrees.
-        DragWheel(s, (285, 175), (190, 75), (180, 75), (85, 175), (180, 275), (190, 275), (285, 175));
+        s.DragWheel((285, 175), (190, 75), (180, 75), (85, 175), (180, 275), (190, 275), (285, 175));
         Assert.Equal(60f, Steering.angle, 3);
         s.Frame(Scene.At(285, 175, TouchPhase.Ended));
         s.Frame();
