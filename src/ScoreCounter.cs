@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class ScoreCounter : MonoBehaviour {
@@ -41,12 +42,12 @@ public class ScoreCounter : MonoBehaviour {
 		// Saves the time as the float "minutes.seconds"; for example, 1 minute 5 seconds is stored
 		// as 1.05. It is kept only if this is the first time or it is lower than the stored one.
 		if(PlayerPrefs.GetFloat("Level "+Application.loadedLevel) == 0){
-			PlayerPrefs.SetFloat("Level "+Application.loadedLevel, float.Parse(score.Replace(" : ",".")));
+			PlayerPrefs.SetFloat("Level "+Application.loadedLevel, float.Parse(score.Replace(" : ","."), CultureInfo.InvariantCulture));
 			PlayerPrefs.Save();
 		}
-		else if (PlayerPrefs.GetFloat("Level "+Application.loadedLevel) > float.Parse(score.Replace(" : ",".")) ){
+		else if (PlayerPrefs.GetFloat("Level "+Application.loadedLevel) > float.Parse(score.Replace(" : ","."), CultureInfo.InvariantCulture) ){
 			PlayerPrefs.DeleteKey("Level "+Application.loadedLevel);
-			PlayerPrefs.SetFloat("Level "+Application.loadedLevel, float.Parse(score.Replace(" : ",".")));
+			PlayerPrefs.SetFloat("Level "+Application.loadedLevel, float.Parse(score.Replace(" : ","."), CultureInfo.InvariantCulture));
 			PlayerPrefs.Save();
 			
 		}

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -296,7 +297,10 @@ public class JobTests
     {
         var s = new Scene(("SOUND", 1), ("StarLevel24", 1));
         s.Player.audio.Play();
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR"); // a comma for the decimal point
         FinishLap(s, 1, 5);
+        CultureInfo.CurrentCulture = culture;
         Assert.Equal(1.05f, PlayerPrefs.GetFloat("Level 25"));
         Assert.Equal("01.05", LoadNextLevel.recentScore);
         Assert.Equal(1, PlayerPrefs.GetInt("Level25"));
