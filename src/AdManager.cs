@@ -9,13 +9,13 @@ public class AdManager : MonoBehaviour
     public static String VungleIDiOS;
     public String VungleID = "YOUR_VUNGLE_APP_ID";
 
-    private static int Instance;
+    private static int StartCount;
 
     // Use this for initialization
     void Start()
     {
         // Counts Start calls across all instances.
-        Instance ++;
+        StartCount ++;
 
         VungleIDiOS = VungleID;
 

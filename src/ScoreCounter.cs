@@ -6,7 +6,7 @@ public class ScoreCounter : MonoBehaviour {
 	static float startTime;
 	public  static float seconds;
 	public  static int minutes;
-	public static float highestScore = 0;
+	public static float elapsedTime = 0;
 
 	// Use this for initialization
 	void Start () {
@@ -18,8 +18,8 @@ public class ScoreCounter : MonoBehaviour {
 	void Update () {
 		// Elapsed seconds since the last reset, rounded up. At 60 the seconds start again and
 		// minutes goes up by one.
-		highestScore = -(startTime - Time.time);
-		seconds = Mathf.Ceil(highestScore);
+		elapsedTime = -(startTime - Time.time);
+		seconds = Mathf.Ceil(elapsedTime);
 		if (seconds == 60){
 			startTime = Time.time;
 			minutes ++;
