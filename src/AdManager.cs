@@ -21,7 +21,7 @@ public class AdManager : MonoBehaviour
 
         // Preloads only when the "RemoveAds" pref is not exactly 1 and some network is reachable;
         // a missing key reads as 0, so ads load.
-        if (((PlayerPrefs.GetInt("RemoveAds") != 1) && (Application.internetReachability != NetworkReachability.NotReachable))){
+        if (PlayerPrefs.GetInt("RemoveAds") != 1 && Application.internetReachability != NetworkReachability.NotReachable){
             AdmobAd.Instance().LoadInterstitialAd(false);
         }
     }
@@ -29,10 +29,7 @@ public class AdManager : MonoBehaviour
     public void Update() {
         if (Input.GetKeyUp(KeyCode.Escape)) {
             Application.Quit();
-            return;
         }
-
-        return;
     }
 
 }

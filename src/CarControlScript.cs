@@ -93,7 +93,7 @@ public class CarControlScript : MonoBehaviour {
 		if (PlayerPrefs.GetInt ("SOUND") == 1 && CollisionOn) {
 			// Pitch starts at 0.5 at idle and is capped at 2. Touching snow sets it to 0 until the
 			// collision ends.
-			audio.pitch = Mathf.Abs ((CurrentRPM / TopRPM)) + 0.5f;
+			audio.pitch = Mathf.Abs (CurrentRPM / TopRPM) + 0.5f;
 			if (audio.pitch > 2) {
 					audio.pitch = 2;
 			}

@@ -23,7 +23,7 @@ public class HealthScript : MonoBehaviour
 	void OnCollisionEnter(Collision collision) {
 		// NextCollision blocks further life loss until DelayToLoad clears it 0.5 s later, so one
 		// crash costs only one life.
-		if(collision.gameObject.gameObject.tag == "Damage" && NextCollision == false)
+		if(collision.gameObject.tag == "Damage" && NextCollision == false)
 		{
 			NextCollision = true;
 
@@ -45,7 +45,7 @@ public class HealthScript : MonoBehaviour
 			
 			StartCoroutine(DelayToLoad());
 		}
-		else if (collision.gameObject.gameObject.tag=="Snow") {
+		else if (collision.gameObject.tag=="Snow") {
 						GameObject.Find("UI Root (2D)").GetComponent<InGame> ().ShowQuickRepair ();
 				}
 	}
